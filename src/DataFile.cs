@@ -88,8 +88,9 @@ namespace McSnapper
             }
             catch (Exception e) {
                 MessageBox.Show(e.Message, "Write to MCS File", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
             }
-            // Always returns true, even when the write failed and a warning was shown.
+            // True only when the write went through; a failed write shows a warning and returns false.
             return true;
         }
 
@@ -108,8 +109,9 @@ namespace McSnapper
             }
             catch (Exception e) {
                 MessageBox.Show(e.Message, "Read from MCS File", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
             }
-            // Always returns true; after a failed read fileObject is left unchanged.
+            // True only when the read went through; after a failed read fileObject is left unchanged.
             return true;
         }
     }
