@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace McSnapper
 {
 	/// <summary>
-	/// The start: one verb a job, each setting going the form that the main window would.
+	/// The start: one verb a job, each showing the form that the missing main window would.
 	/// </summary>
 	class Program
 	{
