@@ -82,9 +82,9 @@ namespace McSnapper
 
                 formatter = new BinaryFormatter();
                 // FileMode.Create replaces any existing file of this name.
-                stream = new FileStream(strFileName, FileMode.Create, FileAccess.Write, FileShare.None);
-                formatter.Serialize(stream, fileObject);
-                stream.Close();
+                using (stream = new FileStream(strFileName, FileMode.Create, FileAccess.Write, FileShare.None)) {
+                    formatter.Serialize(stream, fileObject);
+                }
             }
             catch (Exception e) {
                 MessageBox.Show(e.Message, "Write to MCS File", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -100,12 +100,12 @@ namespace McSnapper
                 Stream stream;
                 formatter = new BinaryFormatter();
                 formatter.Binder = new FileObjectBinder();
-                stream = new FileStream(strFileName, FileMode.Open, FileAccess.Read, FileShare.None);
-                // The cast throws InvalidCastException if the file's root object is an ArrayList
-                // or primitive the binder let through; the catch handles it and fileObject keeps
-                // its previous contents.
-                fileObject = (FileObject)formatter.Deserialize(stream);
-                stream.Close();
+                using (stream = new FileStream(strFileName, FileMode.Open, FileAccess.Read, FileShare.None)) {
+                    // The cast throws InvalidCastException if the file's root object is an ArrayList
+                    // or primitive the binder let through; the catch handles it and fileObject keeps
+                    // its previous contents.
+                    fileObject = (FileObject)formatter.Deserialize(stream);
+                }
             }
             catch (Exception e) {
                 MessageBox.Show(e.Message, "Read from MCS File", MessageBoxButtons.OK, MessageBoxIcon.Warning);

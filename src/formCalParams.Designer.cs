@@ -212,7 +212,7 @@ namespace McSnapper
 			// 
 			// buttonOK
 			// 
-			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.None;
 			this.buttonOK.Location = new System.Drawing.Point(12, 212);
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Size = new System.Drawing.Size(75, 23);
@@ -316,7 +316,13 @@ namespace McSnapper
 					theRegistry.strVoltsPerInch = textBoxDistanceScale.Text;
 					theRegistry.strOffsetInInch = textBoxDistanceOffset.Text;
 				}
+				else
+				{
+					// Nothing was saved, so the dialog stays open for another change or Cancel.
+					return;
+				}
 			}
+			this.DialogResult = DialogResult.OK;
 		}
 
 		private void textBoxForceScale_TextChanged(object sender, System.EventArgs e)

@@ -254,22 +254,23 @@ namespace McSnapper
 		private void ReadTestDataFile()
 		{
 			Cursor.Current = Cursors.WaitCursor;
+			StreamReader sr = null;
 			try
 			{
 				// open file created with the McData application
 				FileStream fs = new FileStream("testdata.AFD", FileMode.Open, FileAccess.Read);
 
 				// create reader
-				StreamReader sr = new StreamReader(fs);
+				sr = new StreamReader(fs);
 				// load data
 				aListTestForce.Clear();
 				aListTestPosition.Clear();
 				while (sr.Peek() >= 0)
 				{
 					string sLine = sr.ReadLine();
-					// Lines starting with "//" are skipped. Every other line must hold force, then
-					// a tab, then position.
-					if (sLine.Substring(0,2) != "//")
+					// Empty lines and lines starting with "//" are skipped. Every other line must
+					// hold force, then a tab, then position.
+					if (sLine.Length > 0 && !sLine.StartsWith("//"))
 					{
 						string[] oneDPoint = sLine.Split('\t');
 						aListTestForce.Add(System.Convert.ToDouble(oneDPoint[0]));
@@ -284,6 +285,10 @@ namespace McSnapper
 			}
 			finally
 			{
+				if (sr != null)
+				{
+					sr.Close();
+				}
 				Cursor.Current = Cursors.Default;
 			}
 		}
@@ -361,6 +366,8 @@ namespace McSnapper
 				// points, even if the switch is still held.
 				if (NIio.AnalogInputdataPtCount >= NIio.SamplingRate*SamplingDurationSeconds)
 				{
+					timerReadDigitalInput.Enabled = false;
+					StopGeneratingTestOutputs();
 					StopDataAcquisition();
 					return;
 				}

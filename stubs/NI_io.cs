@@ -3,7 +3,8 @@
 // NI_IO_SWITCH names a file: while the variable is set the board counts as installed, and while
 // the file exists the start switch (Dev1/port1/line2) is held.
 // NI_IO_SIGNAL names a text file of the analog inputs, one sample a line: force volts, a tab,
-// position volts; lines that begin with // are skipped, and after the last line its values hold.
+// position volts; empty lines and lines that begin with // are skipped, and after the last line
+// its values hold.
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -50,7 +51,7 @@ namespace McSnapper
 			{
 				foreach (string sLine in File.ReadAllLines(strSignalFile))
 				{
-					if (!sLine.StartsWith("//"))
+					if (sLine.Length > 0 && !sLine.StartsWith("//"))
 					{
 						string[] oneDPoint = sLine.Split('\t');
 						aListSignalForce.Add(Convert.ToDouble(oneDPoint[0]));

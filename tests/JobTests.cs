@@ -130,6 +130,16 @@ namespace McSnapper
 			Assert.Equal(new double[] { 2, 6, 4, 20 }, new double[] { record.MillivoltsPerPoundforForce, record.MillivoltsOffsetforPoundForce, record.VoltsPerInchforPosition, record.VoltsOffsetforInchPosition });
 			Assert.Equal(new object[] { 0.5, 0.75 }, record.aListForceVolts.GetRange(0, 2).ToArray());
 			Assert.Equal(new object[] { 1.25, 1.5 }, record.aListPositionInVolts.GetRange(0, 2).ToArray());
+
+			// Held to the 12 s limit, the run stops and saves once: no later tick saves it again.
+			formDA = new formDataAcquisition();
+			File.WriteAllText(switchFile, "");
+			formDA.ShowDialog();
+			Assert.True(formDA.bDataAcquired);
+			File.Delete(formDA.strFileNameWithPath);
+			for (DateTime until = DateTime.Now.AddSeconds(0.5); DateTime.Now < until; System.Threading.Thread.Sleep(10))
+				Application.DoEvents();
+			Assert.False(File.Exists(formDA.strFileNameWithPath));
 		}
 
 		[Fact]
@@ -189,7 +199,7 @@ namespace McSnapper
 
 			string shown = null;
 			formCal = new FormCalParams();
-			After(formCal, 100, () => { shown = Find(formCal, "textBoxForceScale").Text; Find(formCal, "textBoxForceScale").Text = "9"; Answer("No"); ((Button)Find(formCal, "buttonOK")).PerformClick(); });
+			After(formCal, 100, () => { shown = Find(formCal, "textBoxForceScale").Text; Find(formCal, "textBoxForceScale").Text = "9"; Answer("No"); ((Button)Find(formCal, "buttonOK")).PerformClick(); ((Button)Find(formCal, "buttonCancel")).PerformClick(); });
 			formCal.ShowDialog();
 			Assert.Equal("2.5", shown);
 			Assert.Equal("2.5", new AppRegistry().strMillivoltsPerPound);
