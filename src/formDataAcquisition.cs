@@ -85,18 +85,18 @@ namespace McSnapper
 			NIio.StopAnalogContIn0task();
 			
 			// open & save data
-			string strTemp2 = theRegistry.CouponID;
+			string strCouponID = theRegistry.CouponID;
 			// The "s" pattern gives yyyy-MM-ddTHH:mm:ss, and the T becomes a space before the
 			// stamp is stored.
-			string strTemp = System.DateTime.Now.ToString("s");
-			strTemp = strTemp.Replace( 'T', ' ');
+			string strTimeStamp = System.DateTime.Now.ToString("s");
+			strTimeStamp = strTimeStamp.Replace( 'T', ' ');
 			
-			dataFile.fileObject.strFileTimeStamp = dataFile.InvertString(strTemp);
+			dataFile.fileObject.strFileTimeStamp = dataFile.InvertString(strTimeStamp);
 
 			// The stamp was already stored with its colons above. Only the file name gets periods,
 			// because ':' is not allowed in Windows file names.
-			strTemp = strTemp.Replace(':', '.'); // replace illegal chars : = 3A
-			strFileNameOnly = strTemp2 + " "+ strTemp + ".mcs";
+			strTimeStamp = strTimeStamp.Replace(':', '.'); // replace illegal chars : = 3A
+			strFileNameOnly = strCouponID + " "+ strTimeStamp + ".mcs";
 			strFileNameWithPath = theRegistry.FileSaveLocation + "\\" + strFileNameOnly;
 			if (bSpeedTest)
 			{
@@ -123,14 +123,14 @@ namespace McSnapper
 			{
 				MessageBox.Show("Replacing file name with TimeStamp", "Invalid file name");
 
-				strFileNameOnly = strTemp + ".mcs";
+				strFileNameOnly = strTimeStamp + ".mcs";
 				strFileNameWithPath = theRegistry.FileSaveLocation + "\\" + strFileNameOnly;
 			}
 
 			// Speed tests write no job details and always overwrite the same sp.tst file.
 			if (!bSpeedTest)
 			{
-				dataFile.fileObject.CouponID = dataFile.InvertString(strTemp2);
+				dataFile.fileObject.CouponID = dataFile.InvertString(strCouponID);
 				dataFile.fileObject.OperatorNumber = dataFile.InvertString(theRegistry.OperatorNumber);
 				dataFile.fileObject.JobNumber = dataFile.InvertString(theRegistry.JobNumber);
 				dataFile.fileObject.WallThickness = dataFile.InvertString(theRegistry.WallThickness);
@@ -354,12 +354,12 @@ namespace McSnapper
 
 			if (bStartSwitchTriggered)
 			{
-				string strTemp2 = "\r\n" + "Seconds";
+				string strUnit = "\r\n" + "Seconds";
 
 				// Under two seconds' worth of points the unit reads singular.
 				if (NIio.AnalogInputdataPtCount < (2*NIio.SamplingRate))
 				{
-					strTemp2 = "\r\n" + "Second";
+					strUnit = "\r\n" + "Second";
 				}
 				// Stops the run once the point count reaches the sampling rate times
 				// SamplingDurationSeconds. At 1000 samples per second and 12 s that is 12000
@@ -373,7 +373,7 @@ namespace McSnapper
 				}
 				// Elapsed time comes from the point count, not a clock. For example, 1500 points
 				// at 1000 per second shows "1.5".
-				labelTestTime.Text = String.Format("{0:F1}", (double)NIio.AnalogInputdataPtCount/(double)NIio.SamplingRate) + strTemp2;
+				labelTestTime.Text = String.Format("{0:F1}", (double)NIio.AnalogInputdataPtCount/(double)NIio.SamplingRate) + strUnit;
 			}
 
 			return;
