@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 
-// Application
 namespace McSnapper
 {
 	/// <summary>
@@ -109,14 +108,14 @@ namespace McSnapper
 			try
 			{
 				// Determines if file name is valid
-				FileInfo theFile = new FileInfo(strFileNameWithPath);
+				new FileInfo(strFileNameWithPath);
 				isFileNameValid = true;
 			}
-			catch (System.ArgumentException e)
+			catch (System.ArgumentException)
 			{isFileNameValid = false;}
-			catch (System.IO.PathTooLongException e)
+			catch (System.IO.PathTooLongException)
 			{isFileNameValid = false;}
-			catch (System.NotSupportedException e)
+			catch (System.NotSupportedException)
 			{isFileNameValid = false;}
 
 			if( !isFileNameValid )
@@ -373,7 +372,7 @@ namespace McSnapper
 				}
 				// Elapsed time comes from the point count, not a clock. For example, 1500 points
 				// at 1000 per second shows "1.5".
-				labelTestTime.Text = String.Format("{0:F1}", (double)NIio.AnalogInputdataPtCount/(double)NIio.SamplingRate) + strUnit;
+				labelTestTime.Text = String.Format("{0:F1}", (double)NIio.AnalogInputdataPtCount/NIio.SamplingRate) + strUnit;
 			}
 
 			return;
