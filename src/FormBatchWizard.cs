@@ -17,9 +17,9 @@ namespace McSnapper
 		public System.Windows.Forms.OpenFileDialog openFileDialogBatchWizard;
 		public System.Windows.Forms.CheckBox checkBoxCSVfile;
 		public System.Windows.Forms.CheckBox checkBoxPDFfile;
-		private System.Windows.Forms.Label labelReportTile;
+		private System.Windows.Forms.Label labelReportTitle;
 		public System.Windows.Forms.TextBox textBoxReportTitle;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label labelCSVfileLocation;
 		private System.Windows.Forms.Button buttonCSVfileLoc;
 		private System.Windows.Forms.FolderBrowserDialog CSVfolderBrowserDialog;
 		public System.Windows.Forms.TextBox textBoxFolderLocation;
@@ -130,8 +130,8 @@ namespace McSnapper
 			this.buttonSelectFile = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			this.textBoxReportTitle = new System.Windows.Forms.TextBox();
-			this.labelReportTile = new System.Windows.Forms.Label();
-			this.label1 = new System.Windows.Forms.Label();
+			this.labelReportTitle = new System.Windows.Forms.Label();
+			this.labelCSVfileLocation = new System.Windows.Forms.Label();
 			this.textBoxFolderLocation = new System.Windows.Forms.TextBox();
 			this.buttonCSVfileLoc = new System.Windows.Forms.Button();
 			this.CSVfolderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
@@ -212,23 +212,23 @@ namespace McSnapper
 			this.textBoxReportTitle.Size = new System.Drawing.Size(222, 20);
 			this.textBoxReportTitle.TabIndex = 3;
 			// 
-			// labelReportTile
+			// labelReportTitle
 			// 
-			this.labelReportTile.AutoSize = true;
-			this.labelReportTile.Location = new System.Drawing.Point(20, 64);
-			this.labelReportTile.Name = "labelReportTile";
-			this.labelReportTile.Size = new System.Drawing.Size(65, 13);
-			this.labelReportTile.TabIndex = 3;
-			this.labelReportTile.Text = "Report Title:";
+			this.labelReportTitle.AutoSize = true;
+			this.labelReportTitle.Location = new System.Drawing.Point(20, 64);
+			this.labelReportTitle.Name = "labelReportTitle";
+			this.labelReportTitle.Size = new System.Drawing.Size(65, 13);
+			this.labelReportTitle.TabIndex = 3;
+			this.labelReportTitle.Text = "Report Title:";
 			// 
-			// label1
+			// labelCSVfileLocation
 			// 
-			this.label1.AutoSize = true;
-			this.label1.Location = new System.Drawing.Point(20, 13);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(94, 13);
-			this.label1.TabIndex = 0;
-			this.label1.Text = "CSV File Location:";
+			this.labelCSVfileLocation.AutoSize = true;
+			this.labelCSVfileLocation.Location = new System.Drawing.Point(20, 13);
+			this.labelCSVfileLocation.Name = "labelCSVfileLocation";
+			this.labelCSVfileLocation.Size = new System.Drawing.Size(94, 13);
+			this.labelCSVfileLocation.TabIndex = 0;
+			this.labelCSVfileLocation.Text = "CSV File Location:";
 			// 
 			// textBoxFolderLocation
 			// 
@@ -256,8 +256,8 @@ namespace McSnapper
 			this.ControlBox = false;
 			this.Controls.Add(this.buttonCSVfileLoc);
 			this.Controls.Add(this.textBoxFolderLocation);
-			this.Controls.Add(this.label1);
-			this.Controls.Add(this.labelReportTile);
+			this.Controls.Add(this.labelCSVfileLocation);
+			this.Controls.Add(this.labelReportTitle);
 			this.Controls.Add(this.textBoxReportTitle);
 			this.Controls.Add(this.buttonCancel);
 			this.Controls.Add(this.buttonSelectFile);
