@@ -70,19 +70,16 @@ namespace McSnapper
                     // back the input; null or empty input returns an empty string.
                     chIn[i] = (char)~chIn[i];
                 }
-                strReturn = (new string(chIn));
+                strReturn = new string(chIn);
             }
             return strReturn;
         }
 
         public bool WriteToFile(string strFileName) {
             try { //Write McsObject to binary file
-                IFormatter formatter;
-                Stream stream;
-
-                formatter = new BinaryFormatter();
+                IFormatter formatter = new BinaryFormatter();
                 // FileMode.Create replaces any existing file of this name.
-                using (stream = new FileStream(strFileName, FileMode.Create, FileAccess.Write, FileShare.None)) {
+                using (Stream stream = new FileStream(strFileName, FileMode.Create, FileAccess.Write, FileShare.None)) {
                     formatter.Serialize(stream, fileObject);
                 }
             }
@@ -96,11 +93,9 @@ namespace McSnapper
 
         public bool ReadFromFile(string strFileName) {
             try {
-                IFormatter formatter;
-                Stream stream;
-                formatter = new BinaryFormatter();
+                IFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new FileObjectBinder();
-                using (stream = new FileStream(strFileName, FileMode.Open, FileAccess.Read, FileShare.None)) {
+                using (Stream stream = new FileStream(strFileName, FileMode.Open, FileAccess.Read, FileShare.None)) {
                     // The cast throws InvalidCastException if the file's root object is an ArrayList
                     // or primitive the binder let through; the catch handles it and fileObject keeps
                     // its previous contents.
