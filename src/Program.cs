@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace McSnapper
 {
 	/// <summary>
-	/// The start: one verb a job, each showing the form that the missing main window would.
+	/// The start: each verb shows one of the forms and prints what it hands back.
 	/// </summary>
 	class Program
 	{

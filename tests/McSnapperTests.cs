@@ -11,10 +11,10 @@ using Xunit;
 namespace McSnapper
 {
 	/// <summary>
-	/// Each job run through the program's own forms, with AppRegistry and the NI_io stand-in.
+	/// The program's forms and record files at work, with AppRegistry and the NI_io stand-in.
 	/// Every test has its own folder, switch and signal file; the settings are put back after it.
 	/// </summary>
-	public class JobTests : IDisposable
+	public class McSnapperTests : IDisposable
 	{
 		private readonly string dir = Path.Combine(Path.GetTempPath(), "McSnapperTests" + Guid.NewGuid().ToString("N"));
 		private readonly string switchFile;
@@ -26,7 +26,7 @@ namespace McSnapper
 			return Registry.CurrentUser.CreateSubKey("Software\\McSnapper");
 		}
 
-		public JobTests()
+		public McSnapperTests()
 		{
 			RegistryKey key = Settings();
 			foreach (string name in key.GetValueNames())
